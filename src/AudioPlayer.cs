@@ -9,6 +9,19 @@ namespace EvvaFen
         public WMPLib.WindowsMediaPlayer m_Player;
         private MainForm m_MainForm;
 
+        public AudioPlayer(MainForm mainForm)
+        {
+            m_MainForm = mainForm;
+            m_Player = new WMPLib.WindowsMediaPlayer();
+            m_Player.PlayStateChange += new WMPLib.PlayStateChangeEventHandler(Player_PlayStateChange);
+        }
+
+        public void Dispose()
+        {
+            m_Player.PlayStateChange -= new WMPLib.PlayStateChangeEventHandler(Player_PlayStateChange);
+            m_Player.controls.stop();
+        }
+
         /// <summary>
         /// Shifts the position by delta seconds and clamps the result to the range from 0 to the
         /// media duration. A delta of zero does nothing. Example: at 5 s with delta -10 the

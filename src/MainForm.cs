@@ -478,24 +478,24 @@ namespace EvvaFen
 		private void MainForm_Load(object sender, EventArgs e)
 		{
             //运行启动目录
-            m_CurDir = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase); 
+            m_CurDir = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location); 
 			// load all button images
 			try
 			{
-                picboxBookmarkA.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res\\bookmarkA.gif"));
-                picboxBookmarkB.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res\\bookmarkB.gif"));
-                picboxBackwardBookmarkA.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res\\backwardA.gif"));
-                picboxForwardBookmarkA.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res\\forwardA.gif"));
-                picboxForwardBookmarkB.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res\\forwardB.gif"));
-                picboxBackwardBookmarkB.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res\\backwardB.gif"));
-                picboxDeleteBookmarkA.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res\\DeleteA.gif"));
-                picboxDeleteBookmarkB.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res\\DeleteB.gif"));
-                picboxPlay.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res\\play.gif"));
-                picboxBackward.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res\\rewind.gif"));
-                picboxForward.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res\\fastforward.gif"));
-                picboxPause.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res\\stop.gif"));
-                picboxSoundPlus.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res\\sound_plus.gif"));
-                picboxSoundMinus.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res\\sound_minus.gif"));
+                picboxBookmarkA.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res", "bookmarkA.gif"));
+                picboxBookmarkB.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res", "bookmarkB.gif"));
+                picboxBackwardBookmarkA.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res", "backwardA.gif"));
+                picboxForwardBookmarkA.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res", "forwardA.gif"));
+                picboxForwardBookmarkB.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res", "forwardB.gif"));
+                picboxBackwardBookmarkB.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res", "backwardB.gif"));
+                picboxDeleteBookmarkA.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res", "DeleteA.gif"));
+                picboxDeleteBookmarkB.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res", "DeleteB.gif"));
+                picboxPlay.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res", "play.gif"));
+                picboxBackward.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res", "rewind.gif"));
+                picboxForward.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res", "fastforward.gif"));
+                picboxPause.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res", "stop.gif"));
+                picboxSoundPlus.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res", "sound_plus.gif"));
+                picboxSoundMinus.Image = new Bitmap(System.IO.Path.Combine(m_CurDir, "Res", "sound_minus.gif"));
 			}
 			catch(Exception err)
 			{

@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using Xunit;
+
+namespace EvvaFen.Tests
+{
+    public class StartTests : IDisposable
+    {
+        public void Dispose()
+        {
+            Ui.CloseAll();
+        }
+
+        static string StoredCode()
+        {
+            return LicenseMgr.DecodeString((string)Registry.GetValue(@"HKEY_CURRENT_USER\EvvaFen", "Code", ""));
+        }
+
+        [Fact]
+        public void MainWindowOpensWithNoMediaItsVolumeAndItsButtons()
+        {
+            var messages = new List<string>();
+            MainForm form = Ui.OpenMainForm(messages);
+
+            Assert.True(messages.Count == 0, string.Join("\n", messages));
+            Assert.Equal("No Media Opened", Ui.Get<Label>(form, "labelTitle").Text);
+            Assert.Equal("00:00", Ui.Get<Label>(form, "labelPosition").Text);
+            Assert.Equal("50", Ui.Get<Label>(form, "labelVolume").Text);
+            List<ImageButton> buttons = form.Controls.OfType<ImageButton>().ToList();
+            Assert.Equal(14, buttons.Count);
+            Assert.All(buttons, b => Assert.NotNull(b.Image));
+        }
+
+        [Fact]
+        public void RegisterScreenStoresACodeThatDoesNotMatchAndRefusesAnEmptyOne()
+        {
+            MainForm form = Ui.OpenMainForm();
+            Ui.Call(form, "menuItem3_Click");
+            RegisterForm register = Application.OpenForms.OfType<RegisterForm>().Single();
+            Assert.Equal(Environment.UserName, Ui.Get<Label>(register, "labelOwnerName").Text);
+
+            Assert.Single(Ui.Messages(() => Ui.Call(register, "menuItem1_Click")));
+            Assert.Equal("0", StoredCode());
+
+            Ui.Get<TextBox>(register, "textBoxCode").Text = "12345";
+            string answer = Ui.Messages(() => Ui.Call(register, "menuItem1_Click")).Single();
+
+            Assert.Contains("not registered", answer);
+            Assert.Equal("12345", StoredCode());
+            Assert.False(LicenseMgr.IsRegistered());
+            Assert.DoesNotContain(register, Application.OpenForms.OfType<RegisterForm>());
+        }
+    }
+}
