@@ -151,15 +151,16 @@ namespace EvvaFen
         }
            
         /// <summary>
-        /// Removes the first two characters when the string starts with a backslash and is longer
-        /// than one. The root's own "\" passes unchanged.
+        /// Removes the first character when the string starts with a backslash and is longer
+        /// than one, so "\\Storage" (the root's "\" and the separator) becomes the absolute
+        /// "\Storage". The root's own "\" passes unchanged.
         /// </summary>
         public string stripExtraSlash(string str)
         {
             string retString = string.Empty;
             if ((str.Length > 1) && str.StartsWith("\\"))
             {
-                retString = str.Substring(2, str.Length - 2);
+                retString = str.Substring(1, str.Length - 1);
             }
             else
             {
@@ -191,6 +192,12 @@ namespace EvvaFen
                 // Parse the directory information
                 foreach (DirectoryInfo d in dir.GetDirectories())
                 {
+                    // A later batch of files is added after the folders that the first one listed.
+                    if (minFiles > 0)
+                    {
+                        break;
+                    }
+
                     // System and hidden folders are never listed.
                     bool bSystem = (d.Attributes & FileAttributes.System) == FileAttributes.System;
                     if (bSystem)
@@ -384,10 +391,18 @@ namespace EvvaFen
                 try
                 {
                     TreeNode parentNode = e.Node.Parent;
-                    // The placeholder is removed first, so it is not included in the count passed
-                    // as minFiles.
+                    // The placeholder is removed first, and only the file nodes are counted as
+                    // minFiles, so the next batch starts after the files already listed.
                     e.Node.Remove();
-                    DisplayChildNodes(parentNode, null, parentNode.Nodes.Count, parentNode.Nodes.Count + s_maxFiles, false);
+                    int iListedFiles = 0;
+                    foreach (TreeNode node in parentNode.Nodes)
+                    {
+                        if (node.ImageIndex == s_iconFile)
+                        {
+                            iListedFiles++;
+                        }
+                    }
+                    DisplayChildNodes(parentNode, null, iListedFiles, iListedFiles + s_maxFiles, false);
                 }
                 catch (Exception exc)
                 {

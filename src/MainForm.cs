@@ -181,6 +181,7 @@ namespace EvvaFen
 			// 
 			this.trackBarPlay.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
 				| System.Windows.Forms.AnchorStyles.Right)));
+			this.trackBarPlay.AutoSize = false;
 			this.trackBarPlay.LargeChange = 50;
 			this.trackBarPlay.Location = new System.Drawing.Point(0, 20);
 			this.trackBarPlay.Maximum = 1000;
