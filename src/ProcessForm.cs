@@ -165,10 +165,10 @@ namespace EvvaFen
             m_MainForm = (MainForm)mainForm;
             TimeSpan timeSpan = DateTime.Now - m_MainForm.m_TimeStart;
             // Drops seconds and milliseconds. Example: 1:02:45 shows as 01:02:00.
-            timeSpan = new TimeSpan(timeSpan.Days, timeSpan.Hours, timeSpan.Minutes);
+            timeSpan = new TimeSpan(timeSpan.Days, timeSpan.Hours, timeSpan.Minutes, 0);
             labelTimeElapsed.Text = timeSpan.ToString();
             timeSpan = m_MainForm.m_TimeStudy;
-            timeSpan = new TimeSpan(timeSpan.Days, timeSpan.Hours, timeSpan.Minutes);
+            timeSpan = new TimeSpan(timeSpan.Days, timeSpan.Hours, timeSpan.Minutes, 0);
             labelStudyTime.Text = timeSpan.ToString();
 
             // The bar scale changes per decade of hours, so each band fills roughly 0 to 100.

@@ -65,11 +65,14 @@ namespace EvvaFen.Tests
             Registry.SetValue(@"HKEY_CURRENT_USER\EvvaFen", "Code", LicenseMgr.EncodeString("0"));
         }
 
-        /// <summary>Starts the main window as the program does, on the first day of the trial and with no user file.</summary>
-        public static MainForm OpenMainForm(List<string> messages = null)
+        /// <summary>Starts the main window as the program does, on the first day of the trial and with no user file unless kept.</summary>
+        public static MainForm OpenMainForm(List<string> messages = null, bool keepUserFile = false)
         {
             StartTrial(0);
-            File.Delete(Exe("User/User.xml"));
+            if (!keepUserFile)
+            {
+                File.Delete(Exe("User/User.xml"));
+            }
             MainForm form = null;
             List<string> shown = Messages(() =>
             {
