@@ -39,7 +39,7 @@ namespace EvvaFen.Tests
         }
 
         [Fact]
-        public void BrowserListsEachFileOnceLoadsMoreFilesSelectsTheRememberedOneAndOkPlays()
+        public void BrowserListsEachFileOnceLoadsMoreFilesSelectsTheRememberedOneOkPlaysAndCancelHandsNothing()
         {
             string folder = Path.Combine(Media, "browse");
             for (int i = 1; i <= 55; i++)
@@ -65,12 +65,22 @@ namespace EvvaFen.Tests
             Assert.Equal(56, listed.Length);
             Assert.Equal(listed.Length, listed.Distinct().Count());
 
-            tree.SelectedNode = Child(node, "f7.wav");
+            string chosen = node.Nodes[1].Text;
+            tree.SelectedNode = node.Nodes[1];
             Ui.Call(browser, "menuItem1_Click");
 
-            Assert.Equal("f7.wav", Ui.Get<Label>(form, "labelTitle").Text);
+            Assert.Equal(chosen, Ui.Get<Label>(form, "labelTitle").Text);
             Assert.Equal(WMPPlayState.wmppsPlaying, Player.playState);
             Assert.True(File.Exists(Ui.Get<string>(form, "m_CurFilePath")));
+            Assert.Empty(Application.OpenForms.OfType<BrowseFileForm>());
+
+            Ui.Call(form, "menuItem1_Click");
+            browser = Application.OpenForms.OfType<BrowseFileForm>().Single();
+            tree = Ui.Get<TreeView>(browser, "treeView1");
+            Assert.Equal(chosen, tree.SelectedNode.Text);
+            tree.SelectedNode = tree.SelectedNode.Parent.Nodes[2];
+            Ui.Call(browser, "menuItem2_Click");
+            Assert.Equal(chosen, Ui.Get<Label>(form, "labelTitle").Text);
             Assert.Empty(Application.OpenForms.OfType<BrowseFileForm>());
         }
 
