@@ -53,7 +53,7 @@ namespace WMPLib
 
         public void stop()
         {
-            m_Player.StopAt(0);
+            m_Player.Stop();
         }
 
         public double currentPosition
@@ -110,7 +110,7 @@ namespace WMPLib
                 {
                     duration = file.Properties.Duration.TotalSeconds;
                 }
-                StopAt(0);
+                Stop();
                 m_URL = value;
                 currentMedia = new WMPMedia { duration = duration };
             }
@@ -130,7 +130,7 @@ namespace WMPLib
             get
             {
                 CheckEnd();
-                return Math.Min(m_StartPosition + m_Clock.Elapsed.TotalSeconds, Duration);
+                return Math.Min(ClockPosition, Duration);
             }
             set
             {
@@ -140,6 +140,11 @@ namespace WMPLib
                     m_Clock.Restart();
                 }
             }
+        }
+
+        private double ClockPosition
+        {
+            get { return m_StartPosition + m_Clock.Elapsed.TotalSeconds; }
         }
 
         private double Duration
@@ -163,15 +168,15 @@ namespace WMPLib
             {
                 return;
             }
-            m_StartPosition += m_Clock.Elapsed.TotalSeconds;
+            m_StartPosition = ClockPosition;
             m_Clock.Reset();
             SetState(WMPPlayState.wmppsPaused);
         }
 
-        internal void StopAt(double position)
+        internal void Stop()
         {
             m_Clock.Reset();
-            m_StartPosition = position;
+            m_StartPosition = 0;
             if (m_State != WMPPlayState.wmppsStopped)
             {
                 SetState(WMPPlayState.wmppsStopped);
@@ -183,14 +188,14 @@ namespace WMPLib
         /// </summary>
         private void CheckEnd()
         {
-            if (m_State != WMPPlayState.wmppsPlaying || m_StartPosition + m_Clock.Elapsed.TotalSeconds < Duration)
+            if (m_State != WMPPlayState.wmppsPlaying || ClockPosition < Duration)
             {
                 return;
             }
             m_Clock.Reset();
             m_StartPosition = Duration;
             SetState(WMPPlayState.wmppsMediaEnded);
-            StopAt(0);
+            Stop();
         }
 
         private void SetState(WMPPlayState state)

@@ -7,8 +7,6 @@ namespace EvvaFen.Tests
 {
     public class LicenseTests : IDisposable
     {
-        const string Key = @"HKEY_CURRENT_USER\EvvaFen";
-
         public void Dispose()
         {
             Ui.CloseAll();
@@ -29,7 +27,7 @@ namespace EvvaFen.Tests
 
             Assert.True(DeleteAWorks(form));
 
-            DateTime stored = Convert.ToDateTime(LicenseMgr.DecodeString((string)Registry.GetValue(Key, "Date", "")));
+            DateTime stored = Convert.ToDateTime(Ui.Stored("Date"));
             Assert.InRange(stored, DateTime.Now.AddMinutes(-1), DateTime.Now);
             Assert.Empty(System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().OfType<RegisterForm>());
         }
@@ -59,10 +57,10 @@ namespace EvvaFen.Tests
         [Fact]
         public void AnUnreadableStoredCodeIsReplacedWithZeroAndLeavesTheProgramUnregistered()
         {
-            Registry.SetValue(Key, "Code", "x1y2");
+            Registry.SetValue(Ui.Key, "Code", "x1y2");
 
             Assert.False(LicenseMgr.IsRegistered());
-            Assert.Equal("0", LicenseMgr.DecodeString((string)Registry.GetValue(Key, "Code", "")));
+            Assert.Equal("0", Ui.Stored("Code"));
         }
 
         [Fact]

@@ -10,7 +10,6 @@ namespace EvvaFen.Tests
 {
     public class PlayingTests : IDisposable
     {
-        static readonly string Media = Path.Combine(Path.GetTempPath(), "evvafen-tests");
         readonly MainForm form = Ui.OpenMainForm();
 
         public void Dispose()
@@ -26,7 +25,7 @@ namespace EvvaFen.Tests
         /// <summary>Remembers a file of the given length, plays it with the play button, then pauses it at position.</summary>
         void PausedAt(int seconds, double position)
         {
-            Ui.Set(form, "m_CurFilePath", Ui.MakeWav(Path.Combine(Media, seconds + "s.wav"), seconds));
+            Ui.Set(form, "m_CurFilePath", Ui.MakeWav(Path.Combine(Ui.Media, seconds + "s.wav"), seconds));
             Ui.Call(form, "picboxPlay_Click");
             Ui.Call(form, "picboxPause_Click");
             Player.controls.currentPosition = position;
@@ -41,7 +40,7 @@ namespace EvvaFen.Tests
         [Fact]
         public void BrowserListsEachFileOnceLoadsMoreFilesSelectsTheRememberedOneOkPlaysAndCancelHandsNothing()
         {
-            string folder = Path.Combine(Media, "browse");
+            string folder = Path.Combine(Ui.Media, "browse");
             for (int i = 1; i <= 55; i++)
             {
                 Ui.MakeWav(Path.Combine(folder, "f" + i + ".wav"), 1);
@@ -87,7 +86,7 @@ namespace EvvaFen.Tests
         [Fact]
         public void PlayPausesResumesAndTheEndBringsThePlayButtonBack()
         {
-            Ui.Set(form, "m_CurFilePath", Ui.MakeWav(Path.Combine(Media, "1s.wav"), 1));
+            Ui.Set(form, "m_CurFilePath", Ui.MakeWav(Path.Combine(Ui.Media, "1s.wav"), 1));
 
             Ui.Call(form, "picboxPlay_Click");
             Assert.Equal(WMPPlayState.wmppsPlaying, Player.playState);
@@ -115,10 +114,10 @@ namespace EvvaFen.Tests
         [Fact]
         public void AMissingOrUnreadableFileGivesItsMessage()
         {
-            Ui.Set(form, "m_CurFilePath", Path.Combine(Media, "gone.wav"));
+            Ui.Set(form, "m_CurFilePath", Path.Combine(Ui.Media, "gone.wav"));
             Assert.StartsWith("File not exist!", Ui.Messages(() => Ui.Call(form, "picboxPlay_Click")).Single());
 
-            string bad = Path.Combine(Media, "bad.wav");
+            string bad = Path.Combine(Ui.Media, "bad.wav");
             File.WriteAllText(bad, "not a sound");
             Ui.Set(form, "m_CurFilePath", bad);
             Assert.StartsWith("Failed to load file!", Ui.Messages(() => Ui.Call(form, "picboxPlay_Click")).Single());

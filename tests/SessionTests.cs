@@ -18,7 +18,7 @@ namespace EvvaFen.Tests
         public void EachTickOfPlayingAddsItsIntervalToTheStudyTime()
         {
             MainForm form = Ui.OpenMainForm();
-            Ui.Set(form, "m_CurFilePath", Ui.MakeWav(Path.Combine(Path.GetTempPath(), "evvafen-tests", "10s.wav"), 10));
+            Ui.Set(form, "m_CurFilePath", Ui.MakeWav(Path.Combine(Ui.Media, "10s.wav"), 10));
             Ui.Call(form, "picboxPlay_Click");
             Assert.True(Ui.Get<Timer>(form, "m_PlayTimer").Enabled);
 
@@ -56,7 +56,7 @@ namespace EvvaFen.Tests
         {
             MainForm form = Ui.OpenMainForm();
             Assert.Equal(TimeSpan.Zero, form.m_TimeStudy);
-            string file = Ui.MakeWav(Path.Combine(Path.GetTempPath(), "evvafen-tests", "10s.wav"), 10);
+            string file = Ui.MakeWav(Path.Combine(Ui.Media, "10s.wav"), 10);
             Ui.Set(form, "m_CurFilePath", file);
             Ui.Call(form, "picboxPlay_Click");
             Ui.Get<AudioPlayer>(form, "m_audioPlayer").m_Player.controls.currentPosition = 2.5;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Microsoft.Win32;
 using Xunit;
 
 namespace EvvaFen.Tests
@@ -12,11 +11,6 @@ namespace EvvaFen.Tests
         public void Dispose()
         {
             Ui.CloseAll();
-        }
-
-        static string StoredCode()
-        {
-            return LicenseMgr.DecodeString((string)Registry.GetValue(@"HKEY_CURRENT_USER\EvvaFen", "Code", ""));
         }
 
         [Fact]
@@ -43,13 +37,13 @@ namespace EvvaFen.Tests
             Assert.Equal(Environment.UserName, Ui.Get<Label>(register, "labelOwnerName").Text);
 
             Assert.Single(Ui.Messages(() => Ui.Call(register, "menuItem1_Click")));
-            Assert.Equal("0", StoredCode());
+            Assert.Equal("0", Ui.Stored("Code"));
 
             Ui.Get<TextBox>(register, "textBoxCode").Text = "12345";
             string answer = Ui.Messages(() => Ui.Call(register, "menuItem1_Click")).Single();
 
             Assert.Contains("not registered", answer);
-            Assert.Equal("12345", StoredCode());
+            Assert.Equal("12345", Ui.Stored("Code"));
             Assert.False(LicenseMgr.IsRegistered());
             Assert.DoesNotContain(register, Application.OpenForms.OfType<RegisterForm>());
         }

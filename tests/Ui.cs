@@ -18,6 +18,8 @@ namespace EvvaFen.Tests
     static class Ui
     {
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+        public const string Key = @"HKEY_CURRENT_USER\EvvaFen";
+        public static readonly string Media = Path.Combine(Path.GetTempPath(), "evvafen-tests");
 
         public static T Get<T>(object o, string field)
         {
@@ -61,8 +63,14 @@ namespace EvvaFen.Tests
         /// <summary>Stores the trial's start as daysAgo days before now and no code.</summary>
         public static void StartTrial(double daysAgo)
         {
-            Registry.SetValue(@"HKEY_CURRENT_USER\EvvaFen", "Date", LicenseMgr.EncodeString(DateTime.Now.AddDays(-daysAgo).ToString()));
-            Registry.SetValue(@"HKEY_CURRENT_USER\EvvaFen", "Code", LicenseMgr.EncodeString("0"));
+            Registry.SetValue(Key, "Date", LicenseMgr.EncodeString(DateTime.Now.AddDays(-daysAgo).ToString()));
+            Registry.SetValue(Key, "Code", LicenseMgr.EncodeString("0"));
+        }
+
+        /// <summary>A stored licence value, decoded.</summary>
+        public static string Stored(string name)
+        {
+            return LicenseMgr.DecodeString((string)Registry.GetValue(Key, name, ""));
         }
 
         /// <summary>Starts the main window as the program does, on the first day of the trial and with no user file unless kept.</summary>
