@@ -62,9 +62,14 @@ namespace EvvaFen
 
         protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
         {
-            // The bitmap is created once, sized to the client area at the first paint.
-            if (m_bmpOffscreen == null)
-                m_bmpOffscreen = new Bitmap(this.ClientSize.Width, this.ClientSize.Height);            	    
+            // The bitmap is created at the first paint and again whenever the client area's size
+            // changes.
+            if (m_bmpOffscreen == null || m_bmpOffscreen.Size != this.ClientSize)
+            {
+                if (m_bmpOffscreen != null)
+                    m_bmpOffscreen.Dispose();
+                m_bmpOffscreen = new Bitmap(this.ClientSize.Width, this.ClientSize.Height);
+            }
 	    	
             // The frame is composed off screen and copied in one DrawImage call. Together with the
             // empty OnPaintBackground, this avoids flicker.
@@ -84,7 +89,8 @@ namespace EvvaFen
                 {
                     pen = new SolidBrush(Color.LightGray);
                 }
-                gBackBuffer.FillRectangle(pen, this.ClientRectangle);              
+                gBackBuffer.FillRectangle(pen, this.ClientRectangle);
+                pen.Dispose();
             }
             
 
@@ -92,7 +98,8 @@ namespace EvvaFen
             {
                 System.Drawing.Imaging.ImageAttributes attr = new System.Drawing.Imaging.ImageAttributes();
                 // The image's top-left pixel becomes the transparent colour key.
-                attr.SetColorKey(this.BackgroundImageColor(m_image), this.BackgroundImageColor(m_image));
+                Color colorKey = this.BackgroundImageColor(m_image);
+                attr.SetColorKey(colorKey, colorKey);
 
                 int maxWH = m_image.Width;
                 if (maxWH < m_image.Height)
@@ -148,6 +155,7 @@ namespace EvvaFen
 
                 // Draw the image
                 gBackBuffer.DrawImage(m_image, rect, 0, 0, m_image.Width, m_image.Height, GraphicsUnit.Pixel, attr);
+                attr.Dispose();
             }
 
             // Draw the border
@@ -158,10 +166,13 @@ namespace EvvaFen
                 // the right and bottom edges visible.
                 rc.Width = rc.Width - 1;
                 rc.Height = rc.Height - 1;
-                gBackBuffer.DrawRectangle(new Pen(Color.Black), rc);
+                Pen penBorder = new Pen(Color.Black);
+                gBackBuffer.DrawRectangle(penBorder, rc);
+                penBorder.Dispose();
                 
             }
 
+            gBackBuffer.Dispose();
             e.Graphics.DrawImage(m_bmpOffscreen, 0, 0);
             base.OnPaint(e);
         }
@@ -191,9 +202,11 @@ namespace EvvaFen
 
         private Color BackgroundImageColor(Image image)
         {
-            // A new Bitmap is made on each call, and OnPaint calls this twice per paint.
+            // OnPaint calls this once per paint; the copy is released before returning.
             Bitmap bmp = new Bitmap(image);
-            return bmp.GetPixel(0, 0);
+            Color color = bmp.GetPixel(0, 0);
+            bmp.Dispose();
+            return color;
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -26,6 +27,15 @@ namespace EvvaFen.Tests
             List<ImageButton> buttons = form.Controls.OfType<ImageButton>().ToList();
             Assert.Equal(14, buttons.Count);
             Assert.All(buttons, b => Assert.NotNull(b.Image));
+
+            // A button drawn again after a resize fills its new size.
+            ImageButton play = Ui.Get<ImageButton>(form, "picboxPlay");
+            play.Size = new Size(80, 80);
+            using (var shot = new Bitmap(80, 80))
+            {
+                play.DrawToBitmap(shot, new Rectangle(0, 0, 80, 80));
+                Assert.Equal(shot.GetPixel(0, 0), shot.GetPixel(79, 79));
+            }
         }
 
         [Fact]
