@@ -415,6 +415,7 @@ namespace EvvaFen
 			// With no resolver, external DTDs and entities are never fetched while loading.
 			xmlDoc.XmlResolver = null;
 			xmlDoc.Load(fs);
+			fs.Close();
 			this.m_CurFilePath = xmlDoc.DocumentElement.Attributes["LastMedia"].Value;
             this.labelTitle.Text = Path.GetFileName(this.m_CurFilePath);
             string s = xmlDoc.DocumentElement.Attributes["StudyTime"].Value;//保存的学习时间
@@ -663,10 +664,9 @@ namespace EvvaFen
                         m_bUpdatingTrackbar = true;
                         // Scales the position to the 0..1000 trackbar range, using milliseconds so
                         // short files keep resolution. Example: 30 s into a 120 s file gives
-                        // 30000*1000/120000 = 250. The multiply runs in int before the divide, so
-                        // a position past about 2147 seconds overflows; the exception is swallowed
-                        // by the catch below.
-                        this.trackBarPlay.Value = (int)(iCurSecMilli * this.trackBarPlay.Maximum / iDurSecMilli);
+                        // 30000*1000/120000 = 250. The multiply runs in long, so positions past
+                        // about 2147 seconds do not overflow.
+                        this.trackBarPlay.Value = (int)((long)iCurSecMilli * this.trackBarPlay.Maximum / iDurSecMilli);
                         m_bUpdatingTrackbar = false;
 
                         this.labelPosition.Text = this.m_audioPlayer.m_Player.controls.currentPositionString;
@@ -676,12 +676,12 @@ namespace EvvaFen
                         if (m_bookMarkA >= 0 && m_bookMarkA <= this.m_audioPlayer.m_Player.currentMedia.duration)
                         {
                             iCurSecMilli = Convert.ToInt32(m_bookMarkA * 1000);
-                            iDrawABookmarkPos = (int)(iCurSecMilli * this.trackBarPlay.Maximum / iDurSecMilli);
+                            iDrawABookmarkPos = (int)((long)iCurSecMilli * this.trackBarPlay.Maximum / iDurSecMilli);
                         }
                         if (m_bookMarkB >= 0 && m_bookMarkB <= this.m_audioPlayer.m_Player.currentMedia.duration)
                         {
                             iCurSecMilli = Convert.ToInt32(m_bookMarkB * 1000);
-                            iDrawBBookmarkPos = (int)(iCurSecMilli * this.trackBarPlay.Maximum / iDurSecMilli);
+                            iDrawBBookmarkPos = (int)((long)iCurSecMilli * this.trackBarPlay.Maximum / iDurSecMilli);
                         }
                         bool bRedraw = false;
                         // Invalidate the marker strip only when a mark's scaled position changes,
@@ -1232,7 +1232,7 @@ namespace EvvaFen
 					Font drawFont = new Font("Arial", 8, FontStyle.Regular);
 					Brush drawBrush = new SolidBrush(Color.BlueViolet);
 
-					Rectangle rcDraw = e.ClipRectangle;
+					Rectangle rcDraw = this.picboxTrackbar.ClientRectangle;
 					int iLeftMargin = 10;
 					if(m_bookMarkATrackPos >= 0 && m_bookMarkATrackPos <= this.trackBarPlay.Maximum)
 					{
@@ -1246,6 +1246,8 @@ namespace EvvaFen
 						rcDraw.X = iLeftMargin + ( (rcDraw.Width - iLeftMargin * 2 ) * this.m_bookMarkBTrackPos / this.trackBarPlay.Maximum);
 						e.Graphics.DrawString("B", drawFont, drawBrush, rcDraw);
 					}
+					drawFont.Dispose();
+					drawBrush.Dispose();
 				}
 			}
 			catch(Exception err)

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -133,6 +134,13 @@ namespace EvvaFen.Tests
 
             Ui.Get<TrackBar>(form, "trackBarPlay").Value = 750;
             Assert.Equal(7.5, Player.controls.currentPosition, 3);
+
+            Player.controls.stop();
+            PausedAt(2400, 2200);
+            Ui.Call(form, "picboxBookmarkA_Click");
+            Assert.Equal(916, Ui.Get<TrackBar>(form, "trackBarPlay").Value);
+            Assert.Equal("36:40", Ui.Get<Label>(form, "labelPosition").Text);
+            Assert.Equal(916, Ui.Get<int>(form, "m_bookMarkATrackPos"));
         }
 
         [Fact]
@@ -210,6 +218,16 @@ namespace EvvaFen.Tests
             Assert.Equal(500, Ui.Get<int>(form, "m_bookMarkBTrackPos"));
             // The strip that the letters are drawn on lies under the trackbar, not behind it.
             Assert.True(Ui.Get<TrackBar>(form, "trackBarPlay").Bottom <= Ui.Get<PictureBox>(form, "picboxTrackbar").Top);
+            // A repaint of part of the strip, as when a menu closes over it, draws the letters at
+            // their places on the whole strip.
+            PictureBox strip = Ui.Get<PictureBox>(form, "picboxTrackbar");
+            using (var shot = new Bitmap(strip.Width, strip.Height))
+            using (Graphics g = Graphics.FromImage(shot))
+            {
+                Ui.Call(form, "picboxTrackbar_Paint", new PaintEventArgs(g, new Rectangle(0, 0, strip.Width / 2, strip.Height)));
+                int left = Enumerable.Range(0, strip.Width).First(x => Enumerable.Range(0, strip.Height).Any(y => shot.GetPixel(x, y).A > 0));
+                Assert.InRange(left, 10 + (strip.Width - 20) * 3 / 10, strip.Width / 2);
+            }
 
             Ui.Call(form, "picboxBookmarkB_Click");
             Assert.Equal(5, Player.controls.currentPosition, 3);
