@@ -17,7 +17,7 @@ namespace EvvaFen
 		private System.Windows.Forms.TrackBar				trackBarPlay;
 
 		private System.Windows.Forms.Label					labelPosition;
-		private System.Windows.Forms.MenuItem				menuItem2;
+		private System.Windows.Forms.MenuItem				menuItemMenu;
 		private ImageButton									picboxBookmarkA;
 		private ImageButton									picboxBookmarkB;
 		private ImageButton									picboxBackwardBookmarkA;
@@ -43,9 +43,9 @@ namespace EvvaFen
         /// 后退  播放/暂停  快进
         /// </summary>
 		private System.Windows.Forms.Label					labelVolume;
-		private System.Windows.Forms.MenuItem				menuItem1;
-	   private System.Windows.Forms.MenuItem menuItem3;
-	   private System.Windows.Forms.MenuItem menuItem4;
+		private System.Windows.Forms.MenuItem				menuItemProgress;
+	   private System.Windows.Forms.MenuItem menuItemRegister;
+	   private System.Windows.Forms.MenuItem menuItemExit;
        public System.DateTime m_TimeStart;//开始计时
        public TimeSpan m_TimeStudy;//学习时间，在PlayTimer_Tick中累积，加载用户数据时初始化
 		private System.ComponentModel.IContainer components;
@@ -116,9 +116,9 @@ namespace EvvaFen
 		{
 			this.mainMenu1 = new System.Windows.Forms.MainMenu();
 			this.Open = new System.Windows.Forms.MenuItem();
-			this.menuItem2 = new System.Windows.Forms.MenuItem();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
-			this.menuItem3 = new System.Windows.Forms.MenuItem();
+			this.menuItemMenu = new System.Windows.Forms.MenuItem();
+			this.menuItemProgress = new System.Windows.Forms.MenuItem();
+			this.menuItemRegister = new System.Windows.Forms.MenuItem();
 			this.labelTitle = new System.Windows.Forms.Label();
 			this.trackBarPlay = new System.Windows.Forms.TrackBar();
 			this.labelPosition = new System.Windows.Forms.Label();
@@ -138,35 +138,35 @@ namespace EvvaFen
 			this.picboxBookmarkA = new ImageButton();
 			this.picboxPlay = new ImageButton();
 			this.picboxPause = new ImageButton();
-            this.menuItem4 = new System.Windows.Forms.MenuItem();
+            this.menuItemExit = new System.Windows.Forms.MenuItem();
 			this.SuspendLayout();
 			// 
 			// mainMenu1
 			// 
 			this.mainMenu1.MenuItems.Add(this.Open);
-			this.mainMenu1.MenuItems.Add(this.menuItem2);
+			this.mainMenu1.MenuItems.Add(this.menuItemMenu);
 			// 
 			// Open
 			// 
 			this.Open.Text = "Open";
-			this.Open.Click += new System.EventHandler(this.menuItem1_Click);
+			this.Open.Click += new System.EventHandler(this.Open_Click);
 			// 
-			// menuItem2
+			// menuItemMenu
 			// 
-			this.menuItem2.MenuItems.Add(this.menuItem1);
-            this.menuItem2.MenuItems.Add(this.menuItem3);
-            this.menuItem2.MenuItems.Add(this.menuItem4);
-			this.menuItem2.Text = "Menu";
+			this.menuItemMenu.MenuItems.Add(this.menuItemProgress);
+            this.menuItemMenu.MenuItems.Add(this.menuItemRegister);
+            this.menuItemMenu.MenuItems.Add(this.menuItemExit);
+			this.menuItemMenu.Text = "Menu";
 			// 
-			// menuItem1
+			// menuItemProgress
 			// 
-			this.menuItem1.Text = "Progress";
-			this.menuItem1.Click += new System.EventHandler(this.menuItem1_Click_1);
+			this.menuItemProgress.Text = "Progress";
+			this.menuItemProgress.Click += new System.EventHandler(this.menuItemProgress_Click);
 			// 
-			// menuItem3
+			// menuItemRegister
 			// 
-			this.menuItem3.Text = "Register";
-			this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
+			this.menuItemRegister.Text = "Register";
+			this.menuItemRegister.Click += new System.EventHandler(this.menuItemRegister_Click);
 			// 
 			// labelTitle
 			// 
@@ -352,10 +352,10 @@ namespace EvvaFen
 			this.picboxPause.Visible = false;
 			this.picboxPause.Click += new System.EventHandler(this.picboxPause_Click);
             // 
-            // menuItem4
+            // menuItemExit
             // 
-            this.menuItem4.Text = "Exit";
-            this.menuItem4.Click += new System.EventHandler(this.menuItem4_Click);
+            this.menuItemExit.Text = "Exit";
+            this.menuItemExit.Click += new System.EventHandler(this.menuItemExit_Click);
             // 
             // MainForm
             // 
@@ -759,26 +759,26 @@ namespace EvvaFen
 			}
 		}
 
-		private void menuItem1_Click(object sender, EventArgs e)
+		private void Open_Click(object sender, EventArgs e)
 		{
 			BrowseFileForm newDialog = new BrowseFileForm(this.m_CurFilePath);
 			newDialog.NotifyParent += new EventHandler(this.BrowseFileForm_NotifyParent);
 			newDialog.Show();
 		}
 
-		private void menuItem1_Click_1(object sender, System.EventArgs e)
+		private void menuItemProgress_Click(object sender, System.EventArgs e)
 		{
 			ProcessForm newDialog = new ProcessForm(this);
 			newDialog.Show();
 		}
 
-		private void menuItem3_Click(object sender, EventArgs e)
+		private void menuItemRegister_Click(object sender, EventArgs e)
 		{
 			RegisterForm newDialog = new RegisterForm();
 			newDialog.Show();
 		}
 
-		private void menuItem4_Click(object sender, System.EventArgs e)
+		private void menuItemExit_Click(object sender, System.EventArgs e)
 		{
 			this.Close();
             System.Windows.Forms.Application.Exit();

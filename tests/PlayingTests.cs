@@ -49,7 +49,7 @@ namespace EvvaFen.Tests
             string remembered = Ui.MakeWav(Path.Combine(folder, "sub", "a.wav"), 1);
             Ui.Set(form, "m_CurFilePath", remembered);
 
-            Assert.Empty(Ui.Messages(() => Ui.Call(form, "menuItem1_Click")));
+            Assert.Empty(Ui.Messages(() => Ui.Call(form, "Open_Click")));
             BrowseFileForm browser = Application.OpenForms.OfType<BrowseFileForm>().Single();
             TreeView tree = Ui.Get<TreeView>(browser, "treeView1");
             TreeNode node = tree.Nodes[0];
@@ -74,7 +74,7 @@ namespace EvvaFen.Tests
             Assert.True(File.Exists(Ui.Get<string>(form, "m_CurFilePath")));
             Assert.Empty(Application.OpenForms.OfType<BrowseFileForm>());
 
-            Ui.Call(form, "menuItem1_Click");
+            Ui.Call(form, "Open_Click");
             browser = Application.OpenForms.OfType<BrowseFileForm>().Single();
             tree = Ui.Get<TreeView>(browser, "treeView1");
             Assert.Equal(chosen, tree.SelectedNode.Text);

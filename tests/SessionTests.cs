@@ -35,7 +35,7 @@ namespace EvvaFen.Tests
             form.m_TimeStart = DateTime.Now.AddMinutes(-65.5);
             form.m_TimeStudy = new TimeSpan(2, 30, 40);
 
-            Ui.Call(form, "menuItem1_Click_1");
+            Ui.Call(form, "menuItemProgress_Click");
             ProcessForm progress = Application.OpenForms.OfType<ProcessForm>().Single();
 
             Assert.Equal("01:05:00", Ui.Get<Label>(progress, "labelTimeElapsed").Text);

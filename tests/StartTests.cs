@@ -42,7 +42,7 @@ namespace EvvaFen.Tests
         public void RegisterScreenStoresACodeThatDoesNotMatchAndRefusesAnEmptyOne()
         {
             MainForm form = Ui.OpenMainForm();
-            Ui.Call(form, "menuItem3_Click");
+            Ui.Call(form, "menuItemRegister_Click");
             RegisterForm register = Application.OpenForms.OfType<RegisterForm>().Single();
             Assert.Equal(Environment.UserName, Ui.Get<Label>(register, "labelOwnerName").Text);
 
