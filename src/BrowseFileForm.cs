@@ -214,8 +214,8 @@ namespace EvvaFen
                     // Create TreeView node for this directory
                     TreeNode node = new TreeNode();
                     node.Text = d.Name;
-                    node.ImageIndex = 1;
-                    node.SelectedImageIndex = 0;
+                    node.ImageIndex = s_iconClose;
+                    node.SelectedImageIndex = s_iconOpen;
 
                     // Add this TreeView node to parent node
                     parentNode.Nodes.Add(node);
